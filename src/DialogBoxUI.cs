@@ -103,7 +103,7 @@ public class DialogBoxUI : WGoContainter
             // Snaps to full scale so the final size does not depend on the last sin_f sample.
             transform.localScale = new Vector3(1,1,1);
             _act = ACT.RUN;
-            OSLibAdapter .Instance.setOverlayTextVisible( "CENTER_LARGE", true );
+            OSLibAdapter .Instance.setOverlayTextVisible( _os_text_tag, true );
 
         } else {
             transform.localScale = new Vector3(_ticker.sin_f,_ticker.sin_f,_ticker.sin_f);

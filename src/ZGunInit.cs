@@ -10,6 +10,11 @@ public class ZGunInit : MonoBehaviour
 	public GunEffectManager gun_eff_manager_prefab;
 	public AiManager      ai_manager_prefab  ;
 
+	void Start()
+	{
+		load();
+	}
+
 	public void load()
 	{
 		ZGunUI ui = (ZGunUI)Instantiate     ( prefab_ui_stage );

@@ -1,0 +1,7 @@
+using System;
+
+public class TimeUtil {
+    static public double ToUnixTimeNow() {
+        return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;
+    }
+}
