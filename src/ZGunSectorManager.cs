@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ZGunSectorManager : MonoBehaviour {
 
-	public ZGunSector.KIND cur_sector = ZGunSector.KIND.BEGIN_00;
+	public ZGunSector.KIND current_sector = ZGunSector.KIND.BEGIN_00;
 
 	public static bool COW_MODE {
 		get {
@@ -23,9 +23,9 @@ public class ZGunSectorManager : MonoBehaviour {
 	/// </summary>
 	public void setCurrentStageBySceneName(string in_scene_name) {
 		if (System.Enum.IsDefined(typeof(ZGunSector.KIND), in_scene_name)) {
-			cur_sector = (ZGunSector.KIND)System.Enum.Parse(typeof(ZGunSector.KIND), in_scene_name);
+			current_sector = (ZGunSector.KIND)System.Enum.Parse(typeof(ZGunSector.KIND), in_scene_name);
 		} else {
-			cur_sector = UserDataManager.Instance.GetSectorKind();
+			current_sector = UserDataManager.Instance.GetSectorKind();
 		}
 	}
 }

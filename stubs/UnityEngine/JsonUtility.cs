@@ -22,7 +22,7 @@ namespace UnityEngine
             in_info.Properties.Clear();
             for (Type t = in_info.Type; t != null && t != typeof(object); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) { continue; }
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) { continue; }
                     JsonPropertyInfo p = in_info.CreateJsonPropertyInfo(f.FieldType, f.Name);
                     p.Get = f.GetValue;
                     p.Set = f.SetValue;

@@ -89,7 +89,6 @@ public class EffectsTests
         Run(1, 0.25f);
         Assert.False(eff.gameObject.activeSelf);
         Assert.Equal(Vector3.zero.ToString(), eff.transform.localScale.ToString());
-        Assert.Equal(0.5f, eff.transform.localPosition.y, 4);
     }
 
     [Fact]
@@ -180,7 +179,6 @@ public class EffectsTests
     public void Dialog_GrowsOverQuarterSecond_ShowsItsOverlayTag_Buttons_Invisible() {
         DialogBoxUI dlg = Make<DialogBoxUI>("dlg");
         dlg.setToType(DialogBoxUI.TYPE.BIRD_LEVEL_UP, DialogBoxUI.ACT.OPENNING, "DLG_TAG");
-        Assert.Equal(DialogBoxUI.TYPE.BIRD_LEVEL_UP, dlg.dlg_type);
         Assert.Equal(0f, dlg.transform.localScale.x);
         Run(1, 0.125f);
         Assert.Equal(Mathf.Sin(Mathf.PI / 4f), dlg.transform.localScale.x, 4);

@@ -44,6 +44,7 @@ public class StageTests : IDisposable
         Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(ZGunUI)));
         Assert.Equal(ZGunSector.KIND.BEGIN_01, res.sector_manager.current_sector);
         Assert.Equal(3, res.tutorial_manager.tutorial_step);
+        Assert.Equal(5, EnvInfo.Instance.GetLayer(1));
         Assert.Same(res.skill_arrs[0], DontDestroyRes.Skill_HP);
         Assert.False(effects.GetComponentsInChildren<DamageEffect>(true)[0].gameObject.activeSelf);
         Assert.False(ai.GetComponentsInChildren<DIE_TO_PARTICLE>(true)[0].enabled);

@@ -96,13 +96,13 @@ public class UserDataTests {
         UserDataDisk d = FreshDisk();
         Assert.Equal(new[] { 10, 20, 3 }, new[] { d.GetCoin(), d.GetExp(), d.GetHaveCurrentItemNum(ZGunItem.KIND.WEAPON_MACHINE_GUN) });
 
-        Thread.Sleep(300);
-        m.user_data_disk.SaveCoinPerTerm(12, 0.2f);
-        Assert.Equal(new[] { 12, 20 }, new[] { FreshDisk().GetCoin(), FreshDisk().GetExp() });
-
         m.user_data_disk.SaveAll();
         d = FreshDisk();
-        Assert.Equal(new[] { 21, 2 }, new[] { d.GetExp(), d.GetHaveCurrentItemNum(ZGunItem.KIND.WEAPON_MACHINE_GUN) });
+        Assert.Equal(new[] { 11, 21, 2 }, new[] { d.GetCoin(), d.GetExp(), d.GetHaveCurrentItemNum(ZGunItem.KIND.WEAPON_MACHINE_GUN) });
+
+        Thread.Sleep(300);
+        m.user_data_disk.SaveCoinPerTerm(12, 0.2f);
+        Assert.Equal(12, FreshDisk().GetCoin());
     }
 
     [Fact]
