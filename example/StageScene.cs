@@ -47,7 +47,7 @@ public class StageScene
         return Go(in_name, in_parent).AddComponent<T>();
     }
 
-    static DontDestroyRes BuildRes(Transform in_prefabs)
+    public static DontDestroyRes BuildRes(Transform in_prefabs)
     {
         var res = Add<DontDestroyRes>("DontDestroyRes", in_prefabs);
         GameObject go = res.gameObject;

@@ -29,7 +29,6 @@ namespace UnityEngine
         Dictionary<int, float> _layer_weights = new Dictionary<int, float>();
 
         public string playedState { get; private set; }
-        public int playedLayer { get; private set; }
 
         public void SetBool(string in_name, bool in_value) { _bools[in_name] = in_value; }
         public bool GetBool(string in_name) { return _bools.TryGetValue(in_name, out bool v) && v; }
@@ -38,12 +37,8 @@ namespace UnityEngine
 
         public void Play(string in_state, int in_layer) {
             playedState = in_state;
-            playedLayer = in_layer;
         }
 
         public void SetLayerWeight(int in_layer, float in_weight) { _layer_weights[in_layer] = in_weight; }
-        public float GetLayerWeight(int in_layer) {
-            return _layer_weights.TryGetValue(in_layer, out float w) ? w : (in_layer == 0 ? 1f : 0f);
-        }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -50,18 +49,16 @@ namespace UnityEngine
         }
 
         public static int GetInt(string in_key, int in_default = 0) { return S.ints.TryGetValue(in_key, out int v) ? v : in_default; }
-        public static float GetFloat(string in_key, float in_default = 0f) { return S.floats.TryGetValue(in_key, out float v) ? v : in_default; }
         public static string GetString(string in_key, string in_default = "") { return S.strings.TryGetValue(in_key, out string v) ? v : in_default; }
         public static void SetInt(string in_key, int in_value) { Set(S.ints, in_key, in_value); }
-        public static void SetFloat(string in_key, float in_value) { Set(S.floats, in_key, in_value); }
         public static void SetString(string in_key, string in_value) { Set(S.strings, in_key, in_value); }
 
         public static bool HasKey(string in_key) {
-            return S.ints.ContainsKey(in_key) || S.floats.ContainsKey(in_key) || S.strings.ContainsKey(in_key);
+            return S.ints.ContainsKey(in_key) || S.strings.ContainsKey(in_key);
         }
 
-        public static void DeleteKey(string in_key) {
-            _dirty |= S.ints.Remove(in_key) | S.floats.Remove(in_key) | S.strings.Remove(in_key);
+        static void DeleteKey(string in_key) {
+            _dirty |= S.ints.Remove(in_key) | S.strings.Remove(in_key);
         }
 
         public static void DeleteAll() {

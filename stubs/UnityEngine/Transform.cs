@@ -55,10 +55,8 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale { get { return _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls); } }
-        public Vector3 forward { get { return Rotate(worldRotation, Vector3.forward); } }
-
-        public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
+        public Vector3 forward { get { return Rotate(worldRotation, Vector3.forward); } }
 
         public IEnumerator GetEnumerator() {
             for (int i = 0; i < _children.Count; i++) { yield return _children[i]; }

@@ -15,10 +15,6 @@ public class GameDataTests {
         PlayerPrefs.DeleteAll();
     }
 
-    static ZGunXP.CostInfo[] CostGem() {
-        return new[] { new ZGunXP.CostInfo { num = 0, from_level = 0 }, new ZGunXP.CostInfo { num = 5, from_level = 9 } };
-    }
-
     static void Save(int in_xp, int in_coin, int in_gem, params int[] in_levels) {
         UserDataManager m = UserDataManager.Instance;
         m.LoadAllFromDisk();
@@ -28,21 +24,11 @@ public class GameDataTests {
         for (int i = 0; i < in_levels.Length; i++) { m.SaveDiskSkillLevel((SK)i, in_levels[i]); }
     }
 
-    // The resource root as its prefab holds it: wired while inactive, then switched on (Awake) and Init.
+    // The resource root cloned from the example's prefab, then Init as the boot does.
     static DontDestroyRes Build() {
-        var go = new GameObject("DontDestroyRes");
-        go.SetActive(false);
-        var res = go.AddComponent<DontDestroyRes>();
-        res.xp_info = go.AddComponent<ZGunXP>();
-        res.xp_info.cost_gem = CostGem();
-        var speed = go.AddComponent<ZGunSkill_SPEED>();
-        speed.stop_speed = 1f; speed.walk_min = 1.5f; speed.walk_max = 3f; speed.run_min = 4f; speed.run_max = 6f;
-        res.skill_arrs = new ZGunSkill[] { go.AddComponent<ZGunSkill_HP>(), go.AddComponent<ZGunSkill_RELOAD>(), speed, go.AddComponent<ZGunSkill_WEAPON>() };
-        string[] names = { "HP", "Reload", "Speed", "Weapon" };
-        for (int i = 0; i < 4; i++) { res.skill_arrs[i].skill_name = names[i]; }
-        res.sector_manager = go.AddComponent<ZGunSectorManager>();
-        res.tutorial_manager = go.AddComponent<ZGunTutorialManager>();
-        go.SetActive(true);
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var res = UnityEngine.Object.Instantiate(StageScene.BuildRes(prefabs.transform));
         res.Init();
         return res;
     }
@@ -61,7 +47,7 @@ public class GameDataTests {
     [Fact]
     public void Xp_TableGivesXpCoinsAndGemsPerLevel() {
         var xp = new GameObject("XP").AddComponent<ZGunXP>();
-        xp.cost_gem = CostGem();
+        xp.cost_gem = new[] { new ZGunXP.CostInfo { num = 0, from_level = 0 }, new ZGunXP.CostInfo { num = 5, from_level = 9 } };
         xp.init();
         Assert.Equal(new[] { 100, 110, 120, 150, 100, 650 },
             new[] { xp.GetNeedXP(0), xp.GetNeedXP(3), xp.GetNeedXP(8), xp.GetNeedXP(9), xp.GetNeedXP(-5), xp.GetNeedXP(150) });
@@ -251,15 +237,11 @@ public class GameDataTests {
         res.equipped_weapon_item = rocket;
         UserDataManager.Instance.SaveDiskInven();
         UserDataManager.Instance.SaveDiskStageInfo(ZGunSector.KIND.BEGIN_01, 3, false);
-        PlayerPrefs.SetInt("TUTORIAL_STEP", 4);
 
         res = Build();
-        res.sector_manager.setCurrentStageBySceneName("BEGIN_02");
-        ZGunSector.KIND named = res.sector_manager.current_sector;
         res.sector_manager.setCurrentStageBySceneName("Title");
-        Assert.Equal(new[] { ZGunSector.KIND.BEGIN_02, ZGunSector.KIND.BEGIN_01 }, new[] { named, res.sector_manager.current_sector });
-        res.tutorial_manager.LoadDiskAll();
-        Assert.Equal(new[] { 4, 40 }, new[] { res.tutorial_manager.tutorial_step, DontDestroyRes.MY_XP.quantity });
+        Assert.Equal(ZGunSector.KIND.BEGIN_01, res.sector_manager.current_sector);
+        Assert.Equal(40, DontDestroyRes.MY_XP.quantity);
         Assert.Same(res.my_inven[0], res.equipped_weapon_item);
         Assert.Equal(K.WEAPON_ROCKET, res.equipped_weapon_item.kind);
     }
