@@ -420,7 +420,7 @@ public class HpsCh : MonoBehaviour
     }
     public void reloadMagzine(float in_wall_arm_remain_tick) {
         _remain_after_shot = in_wall_arm_remain_tick;
-        arm.reloadMagzine();
+        arm.reloadMagzine(in_wall_arm_remain_tick);
         _cur_main_weapon.reloadMagzine();
     }
 

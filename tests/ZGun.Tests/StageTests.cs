@@ -150,7 +150,7 @@ public class StageTests : IDisposable
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
 
-        ch.arm.reloadMagzine(1.8f);
+        ch.reloadMagzine(1.8f);
 
         Assert.Equal((1.5f + 2.1f) / 1.8f, ch.arm.cur_arm.ani.speed, 4);
         Assert.Equal("Reload", ch.arm.cur_arm.ani.playedState);
