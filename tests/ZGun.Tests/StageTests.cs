@@ -32,7 +32,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Boot_creates_the_roots_once_and_resets_weapons_on_every_load()
+    public void Boot_CreatesTheRootsOnce_ResetsWeaponsOnEveryLoad()
     {
         PlayerPrefs.SetInt("TUTORIAL_STEP", 3);
         StageScene scene = StageScene.Build("BEGIN_01");
@@ -60,7 +60,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Awake_attaches_the_test_parts_and_the_MOSSBUG_rifle()
+    public void Awake_AttachesTheTestPartsAndTheMossbugRifle()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
 
@@ -80,7 +80,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Moves_set_the_animator_values_and_the_shot_hold_keeps_the_arm_from_running()
+    public void Moves_SetTheAnimatorValues_ShotHoldKeepsTheArmFromRunning()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         Animator low = ch.lowbody.ani;
@@ -105,7 +105,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Weapon_change_destroys_the_old_weapon_and_shows_the_new_rig()
+    public void WeaponChange_DestroysTheOldWeapon_ShowsTheNewRig()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         var old_weapon = ch.arm.weapon_pivot_right.connect_link.attacked_hps;
@@ -121,7 +121,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Shot_plays_fire_flashes_calls_back_and_drops_a_casing()
+    public void Shot_PlaysFireFlashesCallsBack_DropsACasing()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         EngineLoop.RunFrame(F);
@@ -146,7 +146,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Reload_time_sets_the_animator_speed_from_the_reload_clips()
+    public void Reload_TimeSetsTheAnimatorSpeedFromTheReloadClips()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
 
@@ -157,7 +157,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Each_frame_copies_pivot_poses_and_adds_the_spine_twist()
+    public void EachFrame_CopiesPivotPoses_AddsTheSpineTwist()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         HpsParts foot = ch.lowbody.searchPartsPivot(HpsParts.KIND.R_FOOT);
@@ -174,7 +174,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Test_driver_steps_through_the_moves_and_follows_the_mouse()
+    public void TestDriver_StepsThroughTheMoves_FollowsTheMouse()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         Animator low = ch.lowbody.ani;
