@@ -16,6 +16,7 @@ public class ADVentBridge : ADVent
         }
 
         initFirst();
+        _remain_run_count = run_count;
 
         if (in_initcallback != null)
         {

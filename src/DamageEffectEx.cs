@@ -220,6 +220,9 @@ public class DamageEffectEx : MonoBehaviour {
 	}	
 
 	void startTint() {
+		if (title_tint == null) {
+			return;
+		}
 		if (no_bg) {
 			title_tint.gameObject.SetActive(false);
 		}

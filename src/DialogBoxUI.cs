@@ -57,7 +57,7 @@ public class DialogBoxUI : WGoContainter
 
         _os_text_tag = in_os_tag;
 
-        _act = ACT.OPENNING;
+        _act = in_set_act;
 
         if ( in_set_act == ACT.OPENNING ) {
             // Runs the 0.25 second ticker, and the scale follows the ticker's sin_f value until
@@ -71,8 +71,8 @@ public class DialogBoxUI : WGoContainter
 
         OSLibAdapter.Instance.setOverlayTextFromStringBuf( _os_text_tag );
         // The overlay text stays hidden while the dialog grows and is shown only once the opening
-        // finishes.
-        OSLibAdapter.Instance.setOverlayTextVisible( _os_text_tag, false );
+        // finishes, or at once when the dialog is set straight to RUN.
+        OSLibAdapter.Instance.setOverlayTextVisible( _os_text_tag, _act == ACT.RUN );
     }
 
     public void setInvisible()
@@ -82,6 +82,7 @@ public class DialogBoxUI : WGoContainter
         }
 
         _os_text_tag = string.Empty;
+        _act = ACT.SET_INVISIBLE;
     }
 
     void Update()

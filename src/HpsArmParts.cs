@@ -158,7 +158,9 @@ public class HpsArmParts : MonoBehaviour
 
 	      // Smoke and light flash
 	      Components.smokeParticles.Play();
-         Components.lightFlash.enabled = true;
+         if(Components.useLightFlash) {
+            Components.lightFlash.enabled = true;
+         }
       }
 
       if(callback_shot_func != null) {

@@ -95,6 +95,7 @@ public class HpsArms : MonoBehaviour
         }
         _cur_ani_kind = in_ani_kind;
         _cur_arm = arms[(int)_cur_ani_kind];
+        reload_clips = null;
         for(int i = 0; i < _cur_arm.parts.Length; i++) {
             if(_cur_arm.parts[i] != null && _cur_arm.parts[i].connect_link != null && _cur_arm.parts[i].connect_link.connect_link != null) {
                 _cur_arm.parts[i].connect_link.connect_link = _cur_arm.parts[i];
@@ -118,6 +119,7 @@ public class HpsArms : MonoBehaviour
     /// Starts the draw pose on the newly shown rig and clears aim, shoot and reload.
     /// </summary>
     public void setDrawAni() {
+        _cur_arm.ani.speed = 1.0f;
         _cur_arm.ani.SetBool("Draw", true);
         _cur_arm.ani.SetBool("isAiming", false);
         _cur_arm.ani.SetBool("Shoot", false);
@@ -127,26 +129,30 @@ public class HpsArms : MonoBehaviour
     /// Play restarts Fire on layer 0 even mid-clip, so every call restarts the shot animation.
     /// </summary>
     public void shotNow() {
+        _cur_arm.ani.speed = 1.0f;
         _cur_arm.ani.SetFloat("Run", 0);
         _cur_arm.ani.SetBool("Reload", false);
-        _cur_arm.ani.Play("Fire", 0);
+        _cur_arm.ani.Play("Fire", 0, 0.0f);
         _cur_arm.shotEffectNow();
     }
     public void reloadMagzine() {
+        _cur_arm.ani.speed = 1.0f;
         _cur_arm.ani.SetFloat("Run", 0.0f);
         _cur_arm.ani.SetBool("Shoot", false);
         _cur_arm.ani.Play("Reload", 0);
     }
     /// <summary>
     /// Scales the animator speed so the reload clips play in in_reload_time. For example, clips
-    /// totalling 3 s with in_reload_time 1.5 give a speed of 2. The total is summed only on the
-    /// first call. in_reload_time must be above zero.
+    /// totalling 3 s with in_reload_time 1.5 give a speed of 2. The total is summed on the first
+    /// call after each rig change. in_reload_time must be above zero. Draw, shot, run and the
+    /// untimed reload set the speed back to 1.
     /// </summary>
     public void reloadMagzine(float in_reload_time) {
         _cur_arm.ani.SetFloat("Run", 0.0f);
         _cur_arm.ani.SetBool("Shoot", false);
         if(reload_clips == null || reload_clips.Length == 0) {
             reload_clips = AniUtil.getAllClipFullTime(_cur_arm.ani, "reload");
+            total_time_reload_clips = 0.0f;
             for(int i = 0; i < reload_clips.Length; i++) {
                 total_time_reload_clips += reload_clips[i].length;
             }
@@ -192,6 +198,7 @@ public class HpsArms : MonoBehaviour
         if(_cur_arm == null || _cur_arm.ani == null) {
             return false;
         }
+        _cur_arm.ani.speed = 1.0f;
         _cur_arm.ani.SetBool("isAiming", false);
         _cur_arm.ani.SetFloat("Run", 0.5f);
         return true;

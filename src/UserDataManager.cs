@@ -394,8 +394,15 @@ public class UserDataManager : MonoBehaviour {
         _last_sync_result = CloudSyncResult.Success;
         _last_user_data_json = new UserDataJson();
         // The payload is read as ASCII text and then parsed as JSON; this result replaces the
-        // object created just above.
-        _last_user_data_json = JsonUtility.FromJson<UserDataJson>(Encoding.ASCII.GetString(in_user_byte_array));
+        // object created just above. A payload that is not such JSON counts as Failed.
+        try {
+            _last_user_data_json = JsonUtility.FromJson<UserDataJson>(Encoding.ASCII.GetString(in_user_byte_array));
+        }
+        catch (System.Exception) {
+            _last_sync_result = CloudSyncResult.Failed;
+            _cloud_func_result(_last_sync_result);
+            return;
+        }
 
         _cloud_func_result(_last_sync_result);
     }

@@ -97,9 +97,12 @@ public class ZGunDropper : MonoBehaviour {
 		case (int) DROP_STEP.EACH :
 			fi_rr = runDropEach(out out_quantity);
 			// The step is not advanced here. runDropEach moves its own index, so repeated calls
-			// walk the remaining entries.
+			// walk the remaining entries, also past an entry that won its roll with no quantity.
 			if (out_quantity > 0 && fi_rr != null) {
 				return fi_rr;
+			}
+			if (fi_rr != null) {
+				return GetDropNext(out out_quantity);
 			}
 			break;
 			
@@ -207,6 +210,10 @@ public class ZGunDropper : MonoBehaviour {
 		int my_dice_result = Random.Range (0, 100);
 		
 		if (my_dice_result < drop_xp.dice) {
+			if (drop_xp.quantity.Length < 1) {
+				out_quantity = 1;
+				return drop_xp.drop_item;
+			}
 			// dice for quantity
 			out_quantity = Random.Range(drop_xp.quantity[0], drop_xp.quantity[1]);
 			

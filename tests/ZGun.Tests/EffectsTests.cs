@@ -160,8 +160,9 @@ public class EffectsTests
     }
 
     [Fact]
-    public void Popup_SetUpCutsTheWaitShort_AndRepeatDoesNotRestartTheRise() {
+    public void Popup_WithoutTint_SetUpCutsTheWaitShort_AndRepeatDoesNotRestartTheRise() {
         DamageEffectEx eff = MakePopup();
+        eff.title_tint = null;
         int called = 0;
         eff.justStart(self => called++);
         Run(3, 0.25f);
@@ -176,7 +177,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void Dialog_GrowsOverQuarterSecond_ShowsItsOverlayTag_Buttons_Invisible() {
+    public void Dialog_GrowsOverQuarterSecond_ShowsItsOverlayTag_Buttons_Invisible_OrRunsAtOnce() {
         DialogBoxUI dlg = Make<DialogBoxUI>("dlg");
         dlg.setToType(DialogBoxUI.TYPE.BIRD_LEVEL_UP, DialogBoxUI.ACT.OPENNING, "DLG_TAG");
         Assert.Equal(0f, dlg.transform.localScale.x);
@@ -196,6 +197,12 @@ public class EffectsTests
         Assert.Equal((1, 1), (ok, cancel));
         dlg.setInvisible();
         Assert.False(OSLibAdapter.Instance.IsOverlayTextVisible("DLG_TAG"));
+
+        DialogBoxUI run = Make<DialogBoxUI>("run");
+        run.setToType(DialogBoxUI.TYPE.BIRD_LEVEL_UP, DialogBoxUI.ACT.RUN, "RUN_TAG");
+        Assert.True(OSLibAdapter.Instance.IsOverlayTextVisible("RUN_TAG"));
+        Run(1, 0.125f);
+        Assert.Equal(1f, run.transform.localScale.x);
     }
 
     [Fact]

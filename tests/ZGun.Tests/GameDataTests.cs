@@ -209,6 +209,20 @@ public class GameDataTests {
     }
 
     [Fact]
+    public void Drops_EmptyXpRangeDropsOne_AnEntryRollingNoQuantityLeavesTheRestToRoll() {
+        Save(0, 0, 0);
+        var d = new GameObject("Enemy").AddComponent<ZGunDropper>();
+        d.drop_xp = Drop(100, Item(K.XP));
+        d.each_drop_info = new[] { Drop(100, Item(K.COIN), 0, 1), Drop(100, Item(K.GEM), 2, 3) };
+        d.init();
+        int n;
+        Assert.Equal(K.XP, d.GetDropFirst(out n).item_kind);
+        Assert.Equal(1, n);
+        Assert.Equal(K.GEM, d.GetDropNext(out n).item_kind);
+        Assert.Equal(2, n);
+    }
+
+    [Fact]
     public void Drops_WeightedPickFollowsTheDice() {
         Save(0, 0, 0);
         var d = new GameObject("Enemy").AddComponent<ZGunDropper>();

@@ -121,7 +121,7 @@ public class StageTests : IDisposable
     }
 
     [Fact]
-    public void Shot_PlaysFireFlashesCallsBack_DropsACasing()
+    public void Shot_RestartsFireFlashesCallsBack_DropsACasing_LightOnlyWhenUsed()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
         EngineLoop.RunFrame(F);
@@ -131,6 +131,7 @@ public class StageTests : IDisposable
         ch.shotNow(2f);
 
         Assert.Equal("Fire", rig.ani.playedState);
+        Assert.Equal(0f, rig.ani.playedTime);
         Assert.True(rig.Components.frontMuzzle.GetComponent<SpriteRenderer>().enabled);
         Assert.True(rig.Components.smokeParticles.isPlaying);
         string log = _log.ToString();
@@ -143,10 +144,14 @@ public class StageTests : IDisposable
         Frames(0.05f);
         Assert.False(rig.Components.frontMuzzle.GetComponent<SpriteRenderer>().enabled);
         Assert.False(rig.Components.lightFlash.enabled);
+
+        rig.Components.useLightFlash = false;
+        ch.shotNow(2f);
+        Assert.False(rig.Components.lightFlash.enabled);
     }
 
     [Fact]
-    public void Reload_TimeSetsTheAnimatorSpeedFromTheReloadClips()
+    public void Reload_TimeSetsTheAnimatorSpeedFromEachRigsReloadClips_ShotSetsItBack()
     {
         HpsCh ch = StageScene.Build("BEGIN_00").ch;
 
@@ -154,6 +159,15 @@ public class StageTests : IDisposable
 
         Assert.Equal((1.5f + 2.1f) / 1.8f, ch.arm.cur_arm.ani.speed, 4);
         Assert.Equal("Reload", ch.arm.cur_arm.ani.playedState);
+        ch.shotNow(2f);
+        Assert.Equal(1f, ch.arm.cur_arm.ani.speed);
+
+        ch.arm.setCurArmAni(HpsArms.ANI_KIND.PISTOL);
+        ch.arm.cur_arm.ani.runtimeAnimatorController = new RuntimeAnimatorController {
+            animationClips = new[] { new AnimationClip { name = "Reload", length = 0.9f } }
+        };
+        ch.reloadMagzine(1.8f);
+        Assert.Equal(0.5f, ch.arm.cur_arm.ani.speed, 4);
     }
 
     [Fact]

@@ -141,12 +141,17 @@ public class UserDataTests {
     }
 
     [Fact]
-    public void Cloud_NothingInTheCloud_NoData() {
+    public void Cloud_NothingInTheCloud_NoData_NoUserDataJson_Failed() {
         UserDataManager m = Loaded();
         GamecenterAdapter.Instance.SignIn();
         R r = R.None;
         m.TryToCloudLoad(x => r = x);
         Assert.Equal(R.NoData, r);
+        Assert.False(m.OverwriteNow());
+
+        GamecenterAdapter.Instance.SaveToCloud(System.Text.Encoding.ASCII.GetBytes("not json"), x => { });
+        m.TryToCloudLoad(x => r = x);
+        Assert.Equal(R.Failed, r);
         Assert.False(m.OverwriteNow());
     }
 
