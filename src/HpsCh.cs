@@ -424,18 +424,18 @@ public class HpsCh : MonoBehaviour
         _cur_main_weapon.reloadMagzine();
     }
 
-    private int uuu;
-    private int www;
+    private int _test_step;
+    private int _test_weapon_index;
     /// <summary>
     /// Test driver. Every 2 seconds it steps through walk, back walk and run, then idle. Between
     /// steps, a left click shoots and holding the right button reloads. run is called on every
     /// frame.
     /// </summary>
     private void Update() {
-        kkk += Time.deltaTime;
-        if(kkk > 2.0f) {
-            uuu++;
-            switch(uuu) {
+        _test_step_time += Time.deltaTime;
+        if(_test_step_time > 2.0f) {
+            _test_step++;
+            switch(_test_step) {
             case 1:
                 setToWalk(); break;
             case 2:
@@ -445,10 +445,10 @@ public class HpsCh : MonoBehaviour
             default:
                 setToIdle();
                 changeWeapon();
-                uuu = 0;
+                _test_step = 0;
                 break;
             }
-            kkk = 0.0f;
+            _test_step_time = 0.0f;
         } else {
             if(Input.GetMouseButtonDown(0)) {
                 shotNow(2.0f);
@@ -473,9 +473,9 @@ public class HpsCh : MonoBehaviour
 
 
     private void changeWeapon() {
-        www = (www+1) % 2;
+        _test_weapon_index = (_test_weapon_index+1) % 2;
     }
-    private float kkk;
+    private float _test_step_time;
     #region "callback function for arm."
     protected void callbackShot(HpsArms.ANI_KIND in_kind, Vector3 in_world_coord, Vector3 in_world_forward) {
         Debug.Log("Shot : " + in_kind.ToString() + " , " + in_world_coord + ", dir: " + in_world_forward);

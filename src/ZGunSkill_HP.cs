@@ -29,9 +29,9 @@ public class ZGunSkill_HP : ZGunSkill {
 	public override void init() {
 		base.init();
 
-        for (int wok = 0; wok < _calculate_hp.Length; ++wok)
+        for (int i = 0; i < _calculate_hp.Length; ++i)
         {
-            _calculate_hp[wok] = autoSpec(wok);
+            _calculate_hp[i] = autoSpec(i);
 		}
 	}
 
