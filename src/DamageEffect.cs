@@ -137,7 +137,7 @@ public class DamageEffect : MonoBehaviour {
 		
 		// Damped wobble: vib_count full cycles whose size shrinks to 0 by the end. With vib_count
 		// 2, vib_scale 2 and cur_scale 0.125: 2·sin(π/2)·0.875 = 1.75, giving x -0.75 and y 2.75.
-		float tmp_scale = vib_scale * Mathf.Sin(2.0f * Mathf.PI * (float)vib_count * cur_scale) * (1.0f - cur_scale);
+		float tmp_scale = vib_scale * Mathf.Sin(2.0f * Mathf.PI * vib_count * cur_scale) * (1.0f - cur_scale);
 		
 		float tmp_scale2 = 1.0f;
 		if (true == _is_critical) {

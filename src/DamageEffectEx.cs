@@ -150,7 +150,7 @@ public class DamageEffectEx : MonoBehaviour {
 		
 		// With the defaults vib_count 2 and vib_scale 0.3, at cur_scale 0.125: 0.3·sin(π/2)·0.875
 		// = 0.2625, giving x 0.7375 and y 1.2625.
-		float tmp_scale = vib_scale * Mathf.Sin(2.0f * Mathf.PI * (float)vib_count * cur_scale) * (1.0f - cur_scale);
+		float tmp_scale = vib_scale * Mathf.Sin(2.0f * Mathf.PI * vib_count * cur_scale) * (1.0f - cur_scale);
 
 		transform.localScale = new Vector3(-tmp_scale + 1, tmp_scale + 1, 1);
 	}

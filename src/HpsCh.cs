@@ -144,7 +144,7 @@ public class HpsCh : MonoBehaviour
         if(_tmp_part == null) {
             return false;
         }
-        HpsParts _tmp_part_new = (HpsParts)Instantiate(_tmp_part);
+        HpsParts _tmp_part_new = Instantiate(_tmp_part);
         if(_tmp_part_new == null) {
             return false;
         }
@@ -335,7 +335,7 @@ public class HpsCh : MonoBehaviour
             return false;
         }
 
-        var tmp_new_weapon = (HpsWeapon)Instantiate(in_weapon_info);
+        var tmp_new_weapon = Instantiate(in_weapon_info);
         if(!attachHpsWeaponToRightHand(tmp_new_weapon)) {
             Destroy(tmp_new_weapon.gameObject);
             return false;

@@ -53,7 +53,7 @@ public abstract class HpsWeapon : HpsParts {
     /// gun. bullet_casing and casing_start_coord must be set.
     /// </summary>
     protected void generateCasing() {
-        var tmp_casing = (CasingScript)Instantiate(bullet_casing);
+        var tmp_casing = Instantiate(bullet_casing);
         tmp_casing.transform.parent = casing_start_coord.transform;
         tmp_casing.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
         tmp_casing.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);

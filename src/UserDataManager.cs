@@ -328,7 +328,7 @@ public class UserDataManager : MonoBehaviour {
             return;
         }
 
-        _user_data_disk.SaveMyInven(DontDestroyRes.Instance.my_inven, (ZGunItem)DontDestroyRes.Instance.equipped_weapon_item);
+        _user_data_disk.SaveMyInven(DontDestroyRes.Instance.my_inven, DontDestroyRes.Instance.equipped_weapon_item);
     }
 
     public void SaveDiskCostume() {

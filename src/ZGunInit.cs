@@ -17,7 +17,7 @@ public class ZGunInit : MonoBehaviour
 
 	public void load()
 	{
-		ZGunUI ui = (ZGunUI)Instantiate     ( prefab_ui_stage );
+		ZGunUI ui = Instantiate     ( prefab_ui_stage );
 		              ui.gameObject.SetActive ( true );
 
          EnvInfo.Instance.init()  ;
@@ -36,7 +36,7 @@ public class ZGunInit : MonoBehaviour
 			WeaponManager.Instance.DoResetAll ();
 
 		if ( !GunEffectManager.IsAlreadyExit() && gun_eff_manager_prefab!=null) {
-			GunEffectManager gun_eff = (GunEffectManager)Instantiate ( gun_eff_manager_prefab);
+			GunEffectManager gun_eff = Instantiate ( gun_eff_manager_prefab);
 			gun_eff.gameObject.SetActive ( true );
 			GunEffectManager.Instance.init ();
 		}
