@@ -13,7 +13,7 @@ public class ZGunSkill_HP : ZGunSkill {
 	private const float _LEVEL_POW_F = 0.062f;
 
     [Header("Calculate result")]
-    [SerializeField] protected float[] _calculate_hp = new float[100];
+    [SerializeField] protected float[] _calculate_hp = new float[MAX_LEVEL];
 
     public delegate float callbackCalculateSpec();
     public callbackCalculateSpec callback_calculate_spce_func = null; // callback function
@@ -40,8 +40,8 @@ public class ZGunSkill_HP : ZGunSkill {
 	/// Level 0 gives 1, level 8 gives 1.496, level 9 gives 2 and level 10 gives 2.124.
 	/// </summary>
 	private float autoSpec(int in_level) {
-		int level_pow = in_level / 9;
-		int level_step = in_level % 9;
+		int level_pow = in_level / ZGunXP.LEVEL_STEP;
+		int level_step = in_level % ZGunXP.LEVEL_STEP;
 		
 		float base_spec = Mathf.Pow(_LEVEL_POW, level_pow);
 		float my_spec = base_spec + (level_step * (base_spec * _LEVEL_POW_F));
@@ -57,9 +57,9 @@ public class ZGunSkill_HP : ZGunSkill {
         {
             in_level = 0;
         }
-        else if (in_level >= 100)
+        else if (in_level >= MAX_LEVEL)
         {
-            in_level = 99;
+            in_level = MAX_LEVEL - 1;
         }
         return _calculate_hp[in_level];
 	}
@@ -241,7 +241,7 @@ public class ZGunSkill_HP : ZGunSkill {
 	/// 50 coins per band: levels 0–8 give 50, 9–17 give 100.
 	/// </summary>
 	public int GetBonusCoin() {
-		int leve_step_pow = _cur_level / 9;
+		int leve_step_pow = _cur_level / ZGunXP.LEVEL_STEP;
 		return (leve_step_pow+1) * 50;
 	}
 	

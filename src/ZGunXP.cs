@@ -16,8 +16,8 @@ public class ZGunXP : MonoBehaviour {
 	public CostInfo[] cost_gem;
 
 	[Header("Auto")]
-	[SerializeField] private int[] _cost_coin = new int[100];
-	[SerializeField] private int[] _calculate_xp = new int[100];
+	[SerializeField] private int[] _cost_coin = new int[ZGunSkill.MAX_LEVEL];
+	[SerializeField] private int[] _calculate_xp = new int[ZGunSkill.MAX_LEVEL];
 
 	////////////////////////////////////
 	public void init() {
@@ -47,8 +47,8 @@ public class ZGunXP : MonoBehaviour {
 	/// needs 120 and level 9 needs 150.
 	/// </summary>
 	private int autoSpec(int in_level) {
-		int level_pow = in_level / 9;
-		int level_step = in_level % 9;
+		int level_pow = in_level / LEVEL_STEP;
+		int level_step = in_level % LEVEL_STEP;
 		
 		return ( ((level_pow+2)*5) + (level_step / 3) ) * 10;
 	}
@@ -57,8 +57,8 @@ public class ZGunXP : MonoBehaviour {
 		if (in_level < 0) {
 			in_level = 0;
 		}
-		else if (in_level >= 100) {
-			in_level = 99;
+		else if (in_level >= ZGunSkill.MAX_LEVEL) {
+			in_level = ZGunSkill.MAX_LEVEL - 1;
 		}
 		return _calculate_xp [in_level];
 	}
