@@ -21,15 +21,13 @@ public class AutoZGunDropper : ZGunDropper {
 		if (in_item_kind == ZGunItem.KIND.COIN) {
 			// The coin bonus is band × half the rolled quantity, truncated. Band 2 with 10 coins
 			// adds 10. Other items get no bonus.
-			int result = (int)(_inner_target_level * (in_quantity * 0.5f));
-			return result;
+			return (int)(_inner_target_level * (in_quantity * 0.5f));
 		}
 		return 0;
 	}
 	
 	protected override int getAlphaXP(int in_quantity) {
 		// The XP bonus is band × 20% of the roll, truncated. Band 2 with 10 XP adds 4.
-		int result = (int)(_inner_target_level * (in_quantity * 0.2f));
-		return result;
+		return (int)(_inner_target_level * (in_quantity * 0.2f));
 	}
 }

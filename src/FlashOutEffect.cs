@@ -27,8 +27,6 @@ public class FlashOutEffect : MonoBehaviour
         {
             List<Renderer> tmp_list = new List<Renderer>();
             apply_renderer = gameObject.GetComponentsInChildren<Renderer>();
-
-            apply_renderer = gameObject.GetComponentsInChildren<Renderer>();
             foreach (var one in apply_renderer)
             {
                 if( one.material == null || false == one.material.HasProperty("_EmissionColor") ){ continue; }

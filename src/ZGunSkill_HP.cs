@@ -44,8 +44,7 @@ public class ZGunSkill_HP : ZGunSkill {
 		int level_step = in_level % ZGunXP.LEVEL_STEP;
 		
 		float base_spec = Mathf.Pow(_LEVEL_POW, level_pow);
-		float my_spec = base_spec + (level_step * (base_spec * _LEVEL_POW_F));
-		return my_spec;
+		return base_spec + (level_step * (base_spec * _LEVEL_POW_F));
 	}
 
     /// <summary>

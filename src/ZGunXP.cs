@@ -38,8 +38,7 @@ public class ZGunXP : MonoBehaviour {
 		// in 18, out 125
 		// in 26, out 125
 		int level_pow = in_level / LEVEL_STEP;
-		int result = 25 + (50 * level_pow);
-		return result;
+		return 25 + (50 * level_pow);
 	}
 
 	/// <summary>
